@@ -29,13 +29,7 @@ namespace AppServer
             AppServerService.ProviderNames = providerNames;
             ServiceHost host = new ServiceHost(typeof(AppServerService));
             host.AddServiceEndpoint(typeof(IKIgRensavikWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + port + "/" + typeof(IKIgRensavikWCF).Name);
-            ServiceDebugBehavior debug = host.Description.Behaviors.Find<ServiceDebugBehavior>();
-            if (debug == null)
-            {
-                debug = new ServiceDebugBehavior();
-                host.Description.Behaviors.Add(debug);
-            }
-            debug.IncludeExceptionDetailInFaults = true;
+            host.Description.Behaviors.Find<ServiceDebugBehavior>().IncludeExceptionDetailInFaults = true;
             host.Open();
             return host;
         }
