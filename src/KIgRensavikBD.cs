@@ -603,23 +603,26 @@ namespace KIgRensavikBD
             this.g_valueA = valueA;
             this.g_valueB = valueB;
             KactusDiscovery.ServiceWrapper<ServiceReference.IKIgRensavikWCF> wrapper = new KactusDiscovery.ServiceWrapper<ServiceReference.IKIgRensavikWCF>(valueA, valueB);
-            // Replaces the channel reference. The previous channel is not closed here.
+            // The previous channel, often faulted, is aborted so that its connection is released.
+            if (this.com != null)
+            {
+                ((IClientChannel) this.com).Abort();
+            }
             this.com = wrapper.Channel;
         }
 
         /// <summary>
         /// Rebuilds the channel from the stored Set_Appserver arguments and logs in again with the
         /// data kept by the last ProgramLogin call. If no login has run yet, g_data_in is null and
-        /// the login call passes null on to the server. A login result of 1 is treated as failure
-        /// and raised with the server's error text.
+        /// the login call passes null on to the server. A login result of 1, or a login that lost
+        /// the connection, is treated as failure and raised with its error text.
         /// </summary>
         private void InicializaServer()
         {
             this.Set_Appserver(this.g_valueA, this.g_valueB);
             // This goes through the public ProgramLogin, so a communication or timeout failure
-            // here returns 0 instead of throwing. That counts as success, and the caller's retry
-            // then runs on the new channel anyway.
-            if (this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1)
+            // here returns 0, with 0 in place of the server's data.
+            if (this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1 || this.g_data_out is int)
             {
                 throw new COMException(this.g_Txterror);
             }
