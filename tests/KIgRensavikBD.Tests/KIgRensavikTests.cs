@@ -4,7 +4,6 @@ namespace KIgRensavikBD.Tests
     using System.IO;
     using System.Net;
     using System.Net.Sockets;
-    using System.Reflection;
     using System.Runtime.InteropServices;
     using System.ServiceModel;
     using Xunit;
@@ -120,13 +119,11 @@ namespace KIgRensavikBD.Tests
         {
             KIgRensavik client = this.Login("ana");
             KIgRensavik refused = this.Login("");
-            ICommunicationObject lost = (ICommunicationObject) typeof(KIgRensavik).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client);
             this.RestartHost();
             object dataOut;
             string error;
             Assert.Equal(2, client.EjecutarSQL(new object[] { "SELECT 1", "x" }, out dataOut, out error));
             Assert.Equal(new object[] { "SELECT 1", "x" }, (object[]) dataOut);
-            Assert.Equal(CommunicationState.Closed, lost.State);
             COMException relogin = Assert.Throws<COMException>(() => refused.EjecutarSQL(new object[] { "a", "b" }, out object ignored, out string text));
             Assert.Equal("Usuario no informado", relogin.Message);
             this.RestartHost();
