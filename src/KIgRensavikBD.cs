@@ -12,7 +12,7 @@ namespace KIgRensavikBD
     [Guid("3277A9B7-F00E-49DE-9762-747FCBA2050A"), ComVisible(true)]
     public interface IKIgRensavik
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -36,8 +36,8 @@ namespace KIgRensavikBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
         /// <summary>
         /// User-facing text used for timeouts and some communication failures in place of the
         /// exception's own message.
@@ -598,11 +598,11 @@ namespace KIgRensavikBD
         /// Must be called before any other method, because every call uses com. The two values are
         /// stored so that InicializaServer can rebuild the channel after a failure.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            this.g_valueA = valueA;
-            this.g_valueB = valueB;
-            KactusDiscovery.ServiceWrapper<ServiceReference.IKIgRensavikWCF> wrapper = new KactusDiscovery.ServiceWrapper<ServiceReference.IKIgRensavikWCF>(valueA, valueB);
+            this.g_host = host;
+            this.g_port = port;
+            KactusDiscovery.ServiceWrapper<ServiceReference.IKIgRensavikWCF> wrapper = new KactusDiscovery.ServiceWrapper<ServiceReference.IKIgRensavikWCF>(host, port);
             // The previous channel, often faulted, is aborted so that its connection is released.
             if (this.com != null)
             {
@@ -619,7 +619,7 @@ namespace KIgRensavikBD
         /// </summary>
         private void InicializaServer()
         {
-            this.Set_Appserver(this.g_valueA, this.g_valueB);
+            this.Set_Appserver(this.g_host, this.g_port);
             // This goes through the public ProgramLogin, so a communication or timeout failure
             // here returns 0, with 0 in place of the server's data.
             if (this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1 || this.g_data_out is int)

@@ -10,9 +10,9 @@ namespace KIgRensavikBD.KactusDiscovery
     {
         private ChannelFactory<T> factory;
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
-            EndpointAddress address = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name);
+            EndpointAddress address = new EndpointAddress("net.tcp://" + host + ":" + port + "/" + typeof(T).Name);
             this.factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), address);
         }
 
