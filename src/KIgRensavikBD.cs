@@ -48,10 +48,9 @@ namespace KIgRensavikBD
         {
             try
             {
-                object obj2 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 // A null result is returned as DBNull, so COM callers receive an empty variant
                 // rather than a null reference.
-                return (obj2 ?? DBNull.Value);
+                return this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData) ?? DBNull.Value;
             }
             catch (FaultException exception)
             {
@@ -63,14 +62,12 @@ namespace KIgRensavikBD
                 // caught by the handlers of the same try statement, so it reaches the caller as it
                 // is.
                 this.InicializaServer();
-                object obj4 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return (obj4 ?? DBNull.Value);
+                return this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData) ?? DBNull.Value;
             }
             catch (TimeoutException)
             {
                 this.InicializaServer();
-                object obj3 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return (obj3 ?? DBNull.Value);
+                return this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData) ?? DBNull.Value;
             }
             catch (Exception exception2)
             {
@@ -217,8 +214,6 @@ namespace KIgRensavikBD
                 objArray[0] = Params;
             }
             object obj2;
-            object obj4;
-            object obj3;
             try
             {
                 obj2 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
@@ -234,16 +229,16 @@ namespace KIgRensavikBD
             catch (CommunicationException)
             {
                 this.InicializaServer();
-                obj4 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
+                obj2 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
                 Params = "";
-                return obj4;
+                return obj2;
             }
             catch (TimeoutException)
             {
                 this.InicializaServer();
-                obj3 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
+                obj2 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
                 Params = "";
-                return obj3;
+                return obj2;
             }
             catch (Exception exception2)
             {
@@ -380,7 +375,6 @@ namespace KIgRensavikBD
         {
             object[] objArray;
             object[] objArray2;
-            object[] objArray3;
             try
             {
                 objArray = (object[]) pDataIN;
@@ -396,8 +390,8 @@ namespace KIgRensavikBD
             {
                 this.InicializaServer();
                 objArray = (object[]) pDataIN;
-                int num2 = this.com.EjecutarSQL(objArray, out objArray3, out pStError);
-                pDataOUT = objArray3;
+                int num2 = this.com.EjecutarSQL(objArray, out objArray2, out pStError);
+                pDataOUT = objArray2;
                 return num2;
             }
             catch (TimeoutException)
@@ -515,11 +509,6 @@ namespace KIgRensavikBD
         {
             object[] objArray;
             object[] objArray2;
-            object[] objArray3;
-            object[] objArray4;
-            object[] objArray5;
-            int num3;
-            int num2;
             try
             {
                 objArray = (object[]) pDataIn;
@@ -534,17 +523,17 @@ namespace KIgRensavikBD
             catch (CommunicationException)
             {
                 this.InicializaServer();
-                objArray3 = (object[]) pDataIn;
-                num2 = this.com.Progreso(objArray3, out objArray4, out pStError);
-                pDataOut = objArray4;
+                objArray = (object[]) pDataIn;
+                int num2 = this.com.Progreso(objArray, out objArray2, out pStError);
+                pDataOut = objArray2;
                 return num2;
             }
             catch (TimeoutException)
             {
                 this.InicializaServer();
-                objArray3 = (object[]) pDataIn;
-                num3 = this.com.Progreso(objArray3, out objArray5, out pStError);
-                pDataOut = objArray5;
+                objArray = (object[]) pDataIn;
+                int num3 = this.com.Progreso(objArray, out objArray2, out pStError);
+                pDataOut = objArray2;
                 return num3;
             }
             catch (Exception exception2)
